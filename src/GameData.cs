@@ -32,7 +32,7 @@ public class GameData
 	{
 		get
 		{
-			return 99999789;
+			return PlayerPrefs.GetInt("Coins", 0);
         }
 		set
 		{
@@ -48,7 +48,7 @@ public class GameData
 	{
 		get
 		{
-			return 99;
+			return PlayerPrefs.GetInt("Level", 0);
 		}
 
 		set

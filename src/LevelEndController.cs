@@ -22,8 +22,9 @@ public class LevelEndController : MonoBehaviour
         if (!usedUp && other.gameObject.CompareTag("Player"))
         {
             StartCoroutine(FlyAwayCoroutine());
-            // Banks this level's distance so the distance count continues across levels.
-            GameData.Instance.DistanceFromPastLevels += GameData.Instance.Distance;
+            // Banks the distance so far, which already holds the past levels, so the count
+            // continues across levels.
+            GameData.Instance.DistanceFromPastLevels = GameData.Instance.Distance;
             Analytics.CustomEvent("baloonUsed", new System.Collections.Generic.Dictionary<string, object>()
             {
                 { "distance", GameData.Instance.Distance },

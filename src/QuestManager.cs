@@ -21,6 +21,8 @@ public class QuestManager : MonoBehaviour
     {
         if (Instance != null)
         {
+            // The scene's mode is handed on to the manager that lives on, so the intro gives no quests.
+            Instance.IntroMode = IntroMode;
             Destroy(gameObject);
             return;
         }

@@ -1,0 +1,7 @@
+public enum KillerType
+{
+    Spikes,
+    PlayerJumpingOnTop,
+    Hammer,
+    Saw
+}

@@ -1,0 +1,5 @@
+public enum Leaderboard
+{
+    BestDistance,
+    HighestLevel
+}

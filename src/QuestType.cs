@@ -1,0 +1,20 @@
+public enum QuestType
+{
+    CollectCoins,
+    CollectCoinsWithDoubler,
+    MagnetCoins,
+    TravelMeters,
+    PlayGames,
+    Revive,
+    KillMonster,
+    KillGhost,
+    KillNinja,
+    KillWithSpikes,
+    KillWithJumpOnTop,
+    KillWithHammer,
+    KillWithSaw,
+    KillWithLighting,
+    FinishWoods,
+    FinishCave,
+    FinishDesert
+}
