@@ -64,6 +64,8 @@ namespace UnityEngine
         public static void Step(float seconds = 1f / 60)
         {
             Time.frameCount++;
+            // What the host destroyed between frames goes before the load, as at the end of a frame.
+            DestroyDue();
             if (pendingLoad != null && pendingLoad.allowSceneActivation)
             {
                 var load = pendingLoad;
@@ -113,6 +115,15 @@ namespace UnityEngine
                             Messages.Send(b, "OnPostRender");
 
             ResumeCoroutines(true);
+            DestroyDue();
+            AudioSource.Advance(seconds);
+            Input.EndFrame();
+            all.RemoveAll(c => c.destroyed);
+            objects.RemoveAll(o => o.destroyed);
+        }
+
+        static void DestroyDue()
+        {
             foreach (var entry in doomed.ToArray())
             {
                 if (entry.due <= Time.time)
@@ -121,10 +132,6 @@ namespace UnityEngine
                     DestroyNow(entry.obj);
                 }
             }
-            AudioSource.Advance(seconds);
-            Input.EndFrame();
-            all.RemoveAll(c => c.destroyed);
-            objects.RemoveAll(o => o.destroyed);
         }
 
         static MonoBehaviour[] Behaviours()
