@@ -667,7 +667,7 @@ public static class Scenes
 
         var bricks = Chunk("Bricks", 1, out chunk).transform;
         var wall = Obj("Brick Wall", bricks, 6, -12).AddComponent<BrickExploder>();
-        Box(wall.gameObject, 1, 2, true);
+        Box(wall.gameObject, 1, 2, true, -2);
         wall.ExplodeSound = Sound(wall.transform, "Explode Sound");
         var bodies = new List<Rigidbody2D>();
         for (int i = 0; i < 3; i++)

@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class GhostControls : MonoBehaviour
 {
-    public float MaxSpeed = 5f;
+    public float MaxSpeed = 10f;
 
     public Transform Target;
 

@@ -203,6 +203,6 @@ public class QuestManager : MonoBehaviour
     {
         ActiveQuests.RemoveAt(i);
         QuestProgresses.RemoveAt(i);
-        PlayerPrefs.SetInt ("Quest" + i + "Num", -1);
+        SaveAll ();
     }
 }

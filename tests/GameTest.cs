@@ -57,7 +57,7 @@ public abstract class GameTest
 
     protected static T Child<T>(Component root, string name) where T : Component
     {
-        return root.GetComponentsInChildren<T>().FirstOrDefault(c => c.name == name);
+        return root.gameObject.GetComponentsInChildren<T>(true).FirstOrDefault(c => c.name == name);
     }
 
     protected static Chunk PlaceNext(string name)
