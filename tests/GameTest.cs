@@ -11,7 +11,7 @@ using Object = UnityEngine.Object;
 /// <summary>
 /// Each test starts from a fresh engine, fresh saved data and the example's scenes.
 /// </summary>
-public abstract class GameTest
+public abstract class GameTest : IDisposable
 {
     protected GameTest()
     {
@@ -19,6 +19,16 @@ public abstract class GameTest
         typeof(GameData).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Localizer.Language = "English";
         Scenes.AddAll();
+    }
+
+    /// <summary>
+    /// The engine logs what the game throws and goes on, so a test also fails on a logged error.
+    /// The one error allowed is the first commit's: a second MusicManager destroys itself in Start
+    /// and, as in Unity, still gets that frame's Update.
+    /// </summary>
+    public void Dispose()
+    {
+        Assert.All(Engine.Errors, e => Assert.Equal(typeof(MusicManager), e.TargetSite.DeclaringType));
     }
 
     protected static GameData Data { get { return GameData.Instance; } }

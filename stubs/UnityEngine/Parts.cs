@@ -100,7 +100,6 @@ namespace UnityEngine
         float playedTime;
         int playedFrame = -1;
         public float speed = 1;
-        public string State { get; private set; }
 
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public void SetFloat(string name, float value) { parameters[name] = value; }
@@ -110,7 +109,6 @@ namespace UnityEngine
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
-            State = stateName;
             playedTime = float.IsNegativeInfinity(normalizedTime) ? 0 : normalizedTime;
             playedFrame = Time.frameCount;
         }
