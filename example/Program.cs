@@ -53,6 +53,8 @@ public static class Program
             Engine.Step();
         }
         Print();
+        if (GameStateController.Instance != null)
+            Console.WriteLine("The run ended: " + (GameStateController.Instance.CurrentState == GameStateController.GameState.GameOver ? "game over" : "level end"));
     }
 
     static void Print()

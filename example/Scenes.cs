@@ -694,8 +694,14 @@ public static class Scenes
         return chunk;
     }
 
-    static Enemy Enemy(GameObject go, float chance0, float chance500)
+    /// <summary>
+    /// An enemy prefab whose spawn chance grows from distance 0 to 500.
+    /// </summary>
+    static Enemy Enemy(string name, RigidbodyType2D bodyType, float chance0, float chance500)
     {
+        var go = Prefab(name, "Enemies");
+        Body(go, bodyType, 4);
+        Box(go, 1, 1.6f);
         var enemy = go.AddComponent<Enemy>();
         enemy.ProbabilityFromDistance = new AnimationCurve(new Keyframe(0, chance0), new Keyframe(500, chance500));
         enemy.CoinsForKilling = 5;
@@ -709,42 +715,34 @@ public static class Scenes
 
     static Enemy Monster()
     {
-        var go = Prefab("Monster", "Enemies");
-        Body(go, RigidbodyType2D.Dynamic, 4);
-        Box(go, 1, 1.6f);
-        var monster = go.AddComponent<MonsterControls>();
-        monster.PlayerCheck = Obj("Player Check", go.transform, 0.6f, 0).transform;
-        monster.AttackSound = Sound(go.transform, "Attack Sound");
-        return Enemy(go, 0.2f, 0.5f);
+        var enemy = Enemy("Monster", RigidbodyType2D.Dynamic, 0.2f, 0.5f);
+        var monster = enemy.gameObject.AddComponent<MonsterControls>();
+        monster.PlayerCheck = Obj("Player Check", enemy.transform, 0.6f, 0).transform;
+        monster.AttackSound = Sound(enemy.transform, "Attack Sound");
+        return enemy;
     }
 
     static Enemy Ninja()
     {
-        var go = Prefab("Ninja", "Enemies");
-        Body(go, RigidbodyType2D.Dynamic, 4);
-        Box(go, 1, 1.6f);
-        var ninja = go.AddComponent<NinjaControls>();
-        ninja.GroundCheck = Obj("Ground Check", go.transform, 0, -0.85f).transform;
-        ninja.PlayerCheck = Obj("Player Check", go.transform, 0.6f, 0).transform;
-        ninja.AttackSound = Sound(go.transform, "Attack Sound");
-        return Enemy(go, 0, 0.4f);
+        var enemy = Enemy("Ninja", RigidbodyType2D.Dynamic, 0, 0.4f);
+        var ninja = enemy.gameObject.AddComponent<NinjaControls>();
+        ninja.GroundCheck = Obj("Ground Check", enemy.transform, 0, -0.85f).transform;
+        ninja.PlayerCheck = Obj("Player Check", enemy.transform, 0.6f, 0).transform;
+        ninja.AttackSound = Sound(enemy.transform, "Attack Sound");
+        return enemy;
     }
 
     static Enemy Ghost()
     {
-        var go = Prefab("Ghost", "Enemies");
-        Body(go, RigidbodyType2D.Kinematic);
-        Box(go, 1, 1.6f);
-        go.AddComponent<GhostControls>();
-        return Enemy(go, 0.05f, 0.3f);
+        var enemy = Enemy("Ghost", RigidbodyType2D.Kinematic, 0.05f, 0.3f);
+        enemy.gameObject.AddComponent<GhostControls>();
+        return enemy;
     }
 
     static Enemy Bee()
     {
-        var go = Prefab("Bee", "Enemies");
-        Body(go, RigidbodyType2D.Kinematic);
-        Box(go, 0.8f, 0.8f);
-        go.AddComponent<BeeControls>();
-        return Enemy(go, 0.02f, 0.1f);
+        var enemy = Enemy("Bee", RigidbodyType2D.Kinematic, 0.02f, 0.1f);
+        enemy.gameObject.AddComponent<BeeControls>();
+        return enemy;
     }
 }

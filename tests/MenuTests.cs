@@ -114,7 +114,10 @@ public class MenuTests : GameTest
         Load("woods");
         Engine.Step();
         Assert.True(Manager.PlaceAnimationDisabled);
-        Assert.Equal(-rightX, Find<HandSideSelector>().Elements[2].anchoredPosition.x);
+        var zonePause = Find<HandSideSelector>().Elements[2];
+        Assert.Equal(-rightX, zonePause.anchoredPosition.x);
+        Find<HandSideSelector>().SetHand(false);
+        Assert.Equal(rightX, zonePause.anchoredPosition.x);
     }
 
     [Fact]

@@ -162,14 +162,18 @@ public class RunTests : GameTest
     [Fact]
     public void ACoinAddsOneShowsPlusOneAndCountsForTheQuest()
     {
+        Data.Coins = 9;
         Zone();
         Quests(QuestType.CollectCoins, QuestType.CollectCoinsWithDoubler);
+        var box = (RectTransform)Find<CoinsText>().GetComponentInParent<TextContainerResizer>().transform;
+        var width = box.sizeDelta.x;
         var coin = Ahead("Coins", 2);
         Engine.Run(0.5f);
         Assert.True(coin == null);
-        Assert.Equal(1, Data.Coins);
+        Assert.Equal(10, Data.Coins);
         Assert.NotNull(Find<CoinPlusOneAnimation>());
-        Assert.Equal("1", Find<CoinsText>().GetComponent<Text>().text);
+        Assert.Equal("10", Find<CoinsText>().GetComponent<Text>().text);
+        Assert.True(box.sizeDelta.x > width);
         Assert.Equal(1, Progress(QuestType.CollectCoins));
         Assert.Equal(0, Progress(QuestType.CollectCoinsWithDoubler));
     }
