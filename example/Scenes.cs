@@ -17,12 +17,15 @@ public static class Scenes
     static readonly HashSet<GameObject> prefabs = new HashSet<GameObject>();
     static Sprite blank;
     static AudioClip blip;
+    // One asset for every load, as the music that lives on keeps the mixer of the first.
+    static AudioMixerGroup mixer;
 
     /// <summary>
     /// The build order the code loads by: 0 menu, 1 woods, 2 cave, 3 desert, then the intro.
     /// </summary>
     public static void AddAll()
     {
+        mixer = new AudioMixerGroup { audioMixer = new AudioMixer() };
         Engine.AddScene("menu", Menu);
         foreach (var zone in new[] { "woods", "cave", "desert" })
             Engine.AddScene(zone, () => Zone(false));
@@ -215,6 +218,7 @@ public static class Scenes
         Click(canvas, "Achievements", null, menu.OpenAchievements, -300, -200);
         Click(canvas, "Leaderboards", null, menu.OpenLeaderboards, 0, -200);
         Click(canvas, "Replay intro", "Replay intro", menu.ReplayIntro, 300, -200);
+        Click(canvas, "Rate", "Rate", menu.RateApp, 0, -400);
         menu.X2Badge = UI("X2 Badge", canvas, 700, 450).gameObject;
 
         var coinsBox = UI("Coins", canvas, -700, 450);
@@ -246,7 +250,6 @@ public static class Scenes
         menu.BonusesShopTab = Click(shop.transform, "Bonuses Tab", "Bonuses", menu.OpenBonusesShopTab);
         menu.ShopItemsList = ShopList(UI("Shop List", shop.transform).gameObject.AddComponent<ShopItemsList>());
 
-        var mixer = new AudioMixerGroup { audioMixer = new AudioMixer() };
         var settings = Hidden(UI("Settings Panel", canvas).gameObject).AddComponent<SettingsPanelController>();
         menu.SettingsPanel = settings.gameObject;
         settings.Mixer = mixer;
@@ -266,7 +269,8 @@ public static class Scenes
         music.Tracks = new[] { AudioClip.Create("Track 1", 44100 * 60, 2, 44100, false), AudioClip.Create("Track 2", 44100 * 90, 2, 44100, false) };
 
         Obj("Intro Starter").AddComponent<IntroStarter>();
-        Obj("Quest Manager").AddComponent<QuestManager>().QuestCompleted = Sound(null, "Quest Completed");
+        var questManager = Obj("Quest Manager").AddComponent<QuestManager>();
+        questManager.QuestCompleted = Sound(questManager.transform, "Quest Completed");
         Obj("Play Games").AddComponent<GooglePlayGamesManager>();
         Obj("Old Version Achievements").AddComponent<OldVersionAchievementGiver>();
         Obj("Main Camera", null, 0, 0).AddComponent<Camera>().tag = "MainCamera";
@@ -281,6 +285,13 @@ public static class Scenes
         Box(toy, 1, 1);
         Sprite(toy);
         toy.AddComponent<JumpOnTap>();
+
+        var rate = Prefab("Rate App Dialog").AddComponent<RateAppDialog>();
+        rate.gameObject.AddComponent<RectTransform>();
+        Label(rate.transform, "Do you like the game? Please rate it!");
+        Click(rate.transform, "Rate", "Rate", rate.RateApp, -150, -100);
+        Click(rate.transform, "Close", "Not now", rate.Close, 150, -100);
+        Engine.Resource("Rate App Dialog", rate.gameObject);
 
         EventSystem();
         End();
@@ -367,6 +378,15 @@ public static class Scenes
         spell.SpellTypeImage = Picture(spellButton, "Icon");
         spell.CooldownImage = Picture(spellButton, "Cooldown");
         spellButton.gameObject.AddComponent<Button>().onClick.AddListener(spell.OnClick);
+        if (!preview)
+        {
+            var trigger = spellButton.gameObject.AddComponent<EventTrigger>();
+            var down = new EventTrigger.Entry { eventID = EventTriggerType.PointerDown };
+            down.callback.AddListener(e => spell.OnPress());
+            var up = new EventTrigger.Entry { eventID = EventTriggerType.PointerUp };
+            up.callback.AddListener(e => spell.OnRelease());
+            trigger.triggers.AddRange(new[] { down, up });
+        }
 
         var circleRect = UI("Perk Circle", hud, 600, -400, 240, 120);
         var circle = circleRect.gameObject.AddComponent<PassiveSpellCircle>();
@@ -390,7 +410,7 @@ public static class Scenes
         Begin();
         var questManager = Obj("Quest Manager").AddComponent<QuestManager>();
         questManager.IntroMode = introMode;
-        questManager.QuestCompleted = Sound(null, "Quest Completed");
+        questManager.QuestCompleted = Sound(questManager.transform, "Quest Completed");
 
         var hero = Hero();
         var state = Obj("Game State").AddComponent<GameStateController>();
@@ -632,7 +652,7 @@ public static class Scenes
         elevator.Platfrom = Obj("Platform", elevator.transform).transform;
         elevator.ShaftBody = Obj("Shaft", elevator.transform).transform;
         elevator.ShaftCenter = Obj("Shaft Center", elevator.transform).transform;
-        elevator.Animation = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1), new Keyframe(2, 0));
+        elevator.Animation = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1), new Keyframe(2, 0)) { postWrapMode = WrapMode.Loop };
         chunks.Add(chunk);
 
         var saw = Chunk("Saw", 1, out chunk).transform;
@@ -651,6 +671,7 @@ public static class Scenes
         Hint(low2, 5, -11.5f, 4).SpeedMultiplier = 0.8f;
         var timed = Hint(low2, 8.5f, -11.5f, 1);
         timed.ActivateByCurve = true;
+        timed.ActivationCurve.postWrapMode = WrapMode.Loop;
         timed.Jump = true;
         chunks.Add(chunk);
 
@@ -670,15 +691,31 @@ public static class Scenes
         Box(wall.gameObject, 1, 2, true, -2);
         wall.ExplodeSound = Sound(wall.transform, "Explode Sound");
         var bodies = new List<Rigidbody2D>();
+        var renderers = new List<SpriteRenderer>();
         for (int i = 0; i < 3; i++)
         {
-            var brick = Obj("Brick", wall.transform, 0.5f * (i - 1), -0.5f + 0.5f * i);
-            bodies.Add(Body(brick, RigidbodyType2D.Dynamic));
+            // Beside the wall in the chunk, around its centre, so that each is pushed its own way;
+            // without gravity they hold their place until then.
+            var brick = Obj("Brick", bricks, 5.5f + 0.5f * i, -11.5f + 0.5f * (i % 2));
+            bodies.Add(Body(brick, RigidbodyType2D.Dynamic, 0));
             Box(brick, 0.4f, 0.4f);
-            Sprite(brick);
+            renderers.Add(Sprite(brick));
         }
         wall.Rigidbodies = bodies.ToArray();
-        wall.Renderers = wall.GetComponentsInChildren<SpriteRenderer>();
+        wall.Renderers = renderers.ToArray();
+        chunks.Add(chunk);
+
+        // The hero turns back at the far hint, then the near one turns him again and he jumps onto
+        // the platform, which carries him over the first.
+        var turn = Chunk("Turn", 2, out chunk).transform;
+        var ledge = Obj("Platform", turn, 13, -10.25f, "Obstacles");
+        Box(ledge, 14, 0.5f);
+        Sprite(ledge);
+        Hint(turn, 14, -12, 1).Reverse = HeroHint.ReverseType.TurnLeft;
+        var back = Hint(turn, 2, -11.5f, 1);
+        back.Condition = HeroHint.ConditionType.TurnedLeft;
+        back.Reverse = HeroHint.ReverseType.TurnRight;
+        back.Jump = true;
         chunks.Add(chunk);
         return chunks.ToArray();
     }

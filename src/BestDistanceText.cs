@@ -5,6 +5,17 @@ public class BestDistanceText : MonoBehaviour
 {
     void Start()
     {
+        Show();
+        Localizer.OnLanguageChanged += Show;
+    }
+
+    void OnDestroy()
+    {
+        Localizer.OnLanguageChanged -= Show;
+    }
+
+    void Show()
+    {
         var text = GetComponent<Text>();
         text.text = string.Format(Localizer.Get("{0} m"), GameData.Instance.BestDistance);
 

@@ -153,6 +153,7 @@ public class GameManager : MonoBehaviour {
         {
             chunk.transform.SetParent(null, false);
             chunk.transform.position = nextChunkPosition;
+            chunk.transform.localScale = Vector3.one;
         }
         else
         {

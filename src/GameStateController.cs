@@ -31,6 +31,7 @@ public class GameStateController : MonoBehaviour
 
 	private Animator heroAnimator;
 	private GameState pausedFromState;
+	private bool freshRun;
 
 	void Awake ()
     {
@@ -44,6 +45,7 @@ public class GameStateController : MonoBehaviour
         }
         else
         {
+            freshRun = true;
             GameData.Instance.DistanceFromPastLevels = 0;
             GameData.Instance.Distance = 0;
 
@@ -70,6 +72,9 @@ public class GameStateController : MonoBehaviour
 		Application.targetFrameRate = 60;
         StartCoroutine(ArtifactOnWallAnimationCoroutine());
 
+        // Only a fresh run takes its starting coins, counts a game and resets the per-game quests.
+        if (!freshRun)
+            return;
         CoinsAtGameStart = GameData.Instance.Coins;
         QuestManager.Instance.IncreaseProgress(QuestType.PlayGames, 1);
         QuestManager.Instance.EndGame();

@@ -11,10 +11,11 @@ public class MusicManager : MonoBehaviour {
 
 	/// <summary>
 	/// Only the first instance survives scene loads; a later copy destroys itself before touching
-	/// the mixer or audio source.
+	/// the mixer or audio source, and is disabled so that this frame's Update does not touch it either.
 	/// </summary>
 	private void Start () {
 		if (Instance != null) {
+			enabled = false;
 			Destroy (gameObject);
 			return;
 		}

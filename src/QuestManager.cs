@@ -41,7 +41,8 @@ public class QuestManager : MonoBehaviour
 
     void Load()
     {
-        for (int i = 0; i < PoolSize; i++)
+        // The boost pack and a watched ad add quests beyond PoolSize; the list ends at the first -1.
+        for (int i = 0; ; i++)
         {
             int numInArray = PlayerPrefs.GetInt("Quest" + i + "Num", -1);
             if (numInArray == -1) break;
@@ -184,7 +185,7 @@ public class QuestManager : MonoBehaviour
     
     public void SaveAll ()
     {
-        for (int i = 0; i < PoolSize; i++)
+        for (int i = 0; i <= ActiveQuests.Count; i++)
         {
             if (i < ActiveQuests.Count)
             {

@@ -34,6 +34,18 @@ public class ShopItemConsumableController : MonoBehaviour
 		buttonComponent = GetComponent<Button>();
 		activeColor = BadgeImage.color;
 		UpdateBadge(getCount ());
+		// The button follows the coins, so an item that costs more than the player has stays off.
+		GameData.Instance.OnCoinsChanged += OnCoinsChanged;
+	}
+
+	void OnCoinsChanged (int coins)
+	{
+		buttonComponent.interactable = coins >= price;
+	}
+
+	void OnDestroy ()
+	{
+		GameData.Instance.OnCoinsChanged -= OnCoinsChanged;
 	}
 
 	void UpdateBadge (int consumableCount)

@@ -11,6 +11,13 @@ public class TextLocalizer : MonoBehaviour
         textComponent = GetComponent<Text>();
         key = textComponent.text;
         Localize ();
+        // Follows a language switch even while its panel is closed.
+        Localizer.OnLanguageChanged += Localize;
+    }
+
+    void OnDestroy()
+    {
+        Localizer.OnLanguageChanged -= Localize;
     }
 
     public void Localize ()

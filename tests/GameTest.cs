@@ -23,12 +23,10 @@ public abstract class GameTest : IDisposable
 
     /// <summary>
     /// The engine logs what the game throws and goes on, so a test also fails on a logged error.
-    /// The one error allowed is the first commit's: a second MusicManager destroys itself in Start
-    /// and, as in Unity, still gets that frame's Update.
     /// </summary>
     public void Dispose()
     {
-        Assert.All(Engine.Errors, e => Assert.Equal(typeof(MusicManager), e.TargetSite.DeclaringType));
+        Assert.Empty(Engine.Errors);
     }
 
     protected static GameData Data { get { return GameData.Instance; } }

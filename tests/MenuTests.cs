@@ -52,6 +52,8 @@ public class MenuTests : GameTest
         Engine.Step();
         messages.DialogYes.GetComponent<Button>().onClick.Invoke();
         Assert.True(Engine.HasQuit);
+        Object.FindObjectsOfType<Button>().Single(b => b.name == "Rate").onClick.Invoke();
+        Assert.StartsWith("market://details?id=", Engine.OpenedUrls.Single());
 
         menu.ReplayIntro();
         Engine.Step();
@@ -78,9 +80,10 @@ public class MenuTests : GameTest
         Data.Level = 4;
         menu.Close();
         var dialog = Find<RateAppDialog>();
-        dialog.RateApp();
+        Assert.Equal("Do you like the game? Please rate it!", dialog.GetComponentInChildren<Text>().text);
+        Child<Button>(dialog, "Rate").onClick.Invoke();
         Assert.StartsWith("market://details?id=", Engine.OpenedUrls.Single());
-        dialog.Close();
+        Child<Button>(dialog, "Close").onClick.Invoke();
         Engine.Step();
         Assert.Null(Find<RateAppDialog>());
         menu.Close();
@@ -118,13 +121,26 @@ public class MenuTests : GameTest
         Assert.Equal(-rightX, zonePause.anchoredPosition.x);
         Find<HandSideSelector>().SetHand(false);
         Assert.Equal(rightX, zonePause.anchoredPosition.x);
+
+        // Back in the menu, the toggle still reaches the music that lived on.
+        Load("menu");
+        Find<MenuManager>().OpenSettings();
+        Engine.Step();
+        Find<SettingsPanelController>().MusicToggle.isOn = true;
+        MusicManager.Instance.Mixer.audioMixer.GetFloat("musicVolume", out music);
+        Assert.Equal(0, music);
     }
 
     [Fact]
     public void TheFlagSwitchesEveryTextToRussianAndBack()
     {
+        PlayerPrefs.SetInt("BestDistance", 137);
         Menu();
+        var menu = Find<MenuManager>();
+        menu.OpenSettings();
         Engine.Step();
+        var music = Object.FindObjectsOfType<Text>().First(t => t.text == "Music");
+        menu.Close();
         var play = Object.FindObjectsOfType<Text>().First(t => t.text == "Play");
         var language = Find<LanguageButtonController>();
         Assert.Equal("English", language.Language.text);
@@ -132,6 +148,9 @@ public class MenuTests : GameTest
         language.ChangeLanguage();
         Assert.Equal("Играть", play.text);
         Assert.Equal("Russian", language.Language.text);
+        // Texts out of sight and the best distance follow too.
+        Assert.Equal("Музыка", music.text);
+        Assert.Equal("137 м", Find<BestDistanceText>().GetComponent<Text>().text);
 
         language.ChangeLanguage();
         Assert.Equal("Play", play.text);

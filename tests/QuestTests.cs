@@ -17,6 +17,7 @@ public class QuestTests : GameTest
     public void ACompletedQuestGivesOrbsAndAMessageAndEnoughOrbsALevelWithCoins()
     {
         Menu();
+        Load("menu");
         var quests = QuestManager.Instance;
         Assert.Equal(2, quests.ActiveQuests.Select(q => q.Type).Distinct().Count());
         Quests(QuestType.KillMonster, QuestType.CollectCoins);
@@ -26,6 +27,8 @@ public class QuestTests : GameTest
         Assert.Equal(QuestType.CollectCoins, quests.ActiveQuests.Single().Type);
         Assert.Equal(1, Data.ExpirienceOrbs);
         Assert.Equal(0, Data.Level);
+        // The sound lives on with the manager through the menu's second load.
+        Assert.True(quests.QuestCompleted != null && quests.QuestCompleted.isPlaying);
 
         quests.IncreaseProgress(QuestType.CollectCoins, 50);
         Assert.Equal(1, Data.Level);
@@ -155,5 +158,11 @@ public class QuestTests : GameTest
         Assert.Equal(3, QuestManager.Instance.ActiveQuests.Count);
         Assert.Null(list.GetComponentInChildren<IAPButton>());
         Assert.Equal("Purchase successful, thank you!", MessagesManager.Instnce.MessageText.text);
+
+        // The third quest is saved too, so a relaunch that day keeps it.
+        var saved = QuestManager.Instance.ActiveQuests.ToArray();
+        Object.Destroy(QuestManager.Instance.gameObject);
+        Load("menu");
+        Assert.Equal(saved, QuestManager.Instance.ActiveQuests);
     }
 }

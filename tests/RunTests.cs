@@ -121,6 +121,17 @@ public class RunTests : GameTest
         RunUntil(() => Hero.transform.localScale.x == -1, 1);
         Hint(-3, 2).Reverse = HeroHint.ReverseType.TurnRight;
         RunUntil(() => Hero.transform.localScale.x == 1, 3);
+
+        // The Turn chunk sends the hero back, and its conditional hint turns him again onto the
+        // platform, which carries him past the first hint and on.
+        Zone();
+        PlaceNext("Turn");
+        PlaceNext("Plain");
+        RunUntil(() => Hero.transform.localScale.x == -1, 7);
+        Assert.InRange(Hero.transform.position.x, 48, 49);
+        RunUntil(() => Hero.transform.localScale.x == 1, 2);
+        RunUntil(() => Hero.transform.position.x > 56, 3);
+        Assert.Equal(GameStateController.GameState.Playing, State);
     }
 
     [Fact]
@@ -148,14 +159,17 @@ public class RunTests : GameTest
     public void TheHeroCrouchesUnderAnObstacleAndDiesFallingOffTheEnd()
     {
         Zone();
+        PlaceNext("Plain");
         var ceiling = PlaceNext("Low Ceiling");
-        RunUntil(() => Hero.transform.position.x > 41);
+        RunUntil(() => Hero.transform.position.x > 51);
         Assert.True(Hero.GetComponentInChildren<Animator>().GetBool("crouching"));
         Assert.False(Hero.GetComponent<BoxCollider2D>().enabled);
         Assert.InRange(Hero.GetComponent<Rigidbody2D>().velocity.x, 2.5f, 4.5f);
 
+        // The timed hint repeats every 3 s, so met 6.5 s in it is on again and the hero jumps.
+        RunUntil(() => Hero.transform.position.y > 6, 2);
         RunUntil(() => State == GameStateController.GameState.GameOver);
-        Assert.True(Hero.transform.position.x > 45);
+        Assert.True(Hero.transform.position.x > 55);
         Assert.True(Hero.transform.position.y < 1.4f);
     }
 
@@ -327,6 +341,8 @@ public class RunTests : GameTest
     public void TheBalloonPaysFiftyCoinsFliesToTheNextZonesAndTheDistanceCarriesOn()
     {
         Zone();
+        Quests(QuestType.PlayGames, QuestType.TravelMeters);
+        int startCoins = GameStateController.Instance.CoinsAtGameStart, startDistance = Data.Distance;
         foreach (var zone in new[] { "cave", "desert" })
         {
             Manager.PlaceAnimationDisabled = true;
@@ -340,6 +356,10 @@ public class RunTests : GameTest
             Assert.Equal(distance, Data.DistanceFromPastLevels);
             Engine.Run(2);
             Assert.Equal(distance + (int)(Hero.transform.position.x / 4), Data.Distance);
+            // The run goes on: no new game is counted, and the coins and meters of this game stand.
+            Assert.Equal(startCoins, GameStateController.Instance.CoinsAtGameStart);
+            Assert.Equal(0, Progress(QuestType.PlayGames));
+            Assert.Equal(Data.Distance - startDistance, Progress(QuestType.TravelMeters));
         }
     }
 

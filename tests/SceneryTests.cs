@@ -52,6 +52,13 @@ public class SceneryTests : GameTest
         Assert.Equal(-Mathf.Repeat(rig.position.x * 0.2f, 60), Find<ParallaxScroller>().transform.localPosition.x, 2);
         Engine.Run(3);
         Assert.NotEqual(treesX, trees.Select(t => t.localPosition.x));
+
+        // Off the hero's floor, below y 0, an elevator goes up and down on its own for good.
+        var sunk = Object.Instantiate(wide, new Vector3(0, -20), Quaternion.identity).GetComponentInChildren<ElevatorController>().Platfrom;
+        Engine.Step();
+        var y = sunk.localPosition.y;
+        Engine.Run(0.5f);
+        Assert.NotEqual(y, sunk.localPosition.y);
     }
 
     [Fact]
@@ -63,9 +70,11 @@ public class SceneryTests : GameTest
         PlaceNext("Plain");
         var wall = Find<BrickExploder>();
         var brick = wall.Rigidbodies[2];
+        var offset = brick.transform.position - wall.transform.position;
         RunUntil(() => wall.ExplodeSound.time > 0, 6);
+        Assert.Equal(offset, brick.transform.position - wall.transform.position);
         Engine.Step();
-        Assert.NotEqual(0, brick.velocity.x);
+        Assert.True(wall.Rigidbodies[0].velocity.x < 0 && brick.velocity.x > 0);
         Engine.Run(1.1f);
         Assert.True(wall.Renderers[0].color.a < 1);
         Engine.Run(0.4f);

@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
@@ -67,6 +68,10 @@ public class ShopTests : GameTest
         Assert.Equal(50, Data.Coins);
         Assert.Equal("1", items[0].BadgeText.text);
         Assert.Null(list.GetComponentInChildren<IAPButton>());
+        // Every item follows the coins, not only the one bought.
+        items[1].GetComponent<Button>().onClick.Invoke();
+        Assert.Equal(10, Data.Coins);
+        Assert.False(items[0].GetComponent<Button>().interactable);
 
         CodelessIAPStoreListener.initializationComplete = true;
         menu.OpenBonusesShopTab();
@@ -74,7 +79,8 @@ public class ShopTests : GameTest
         var store = list.GetComponentsInChildren<IAPButton>();
         Assert.Equal(new[] { "coins_5000", "boost_pack" }, store.Select(b => b.productId));
         store[0].onPurchaseComplete.Invoke(new Product("coins_5000"));
-        Assert.Equal(5050, Data.Coins);
+        Assert.Equal(5010, Data.Coins);
+        Assert.True(list.GetComponentsInChildren<ShopItemConsumableController>()[2].GetComponent<Button>().interactable);
         store[1].onPurchaseFailed.Invoke(new Product("boost_pack"), PurchaseFailureReason.DuplicateTransaction);
         Assert.Equal(10, Data.Level);
     }
@@ -93,6 +99,7 @@ public class ShopTests : GameTest
         button.GetComponent<Button>().onClick.Invoke();
         Assert.Equal(placed + 1, Manager.SpawnedChunks.Count);
         Assert.Equal("Plain(Clone)", Manager.SpawnedChunks.Last().name);
+        Assert.Equal(Vector3.one, Manager.SpawnedChunks.Last().transform.localScale);
         Assert.Equal("spellUsed", Engine.Events.Last(e => !e.name.StartsWith("chunk")).name);
         Engine.Step();
         RunUntil(() => ChoicesShown);
@@ -101,11 +108,12 @@ public class ShopTests : GameTest
         Assert.InRange(button.CooldownImage.fillAmount, 0.5f, 1);
 
         Data.ActiveSpell = Active(SpellType.Speed);
-        button.OnPress();
+        var trigger = button.GetComponent<EventTrigger>();
+        trigger.OnPointerDown(null);
         Assert.Equal(1.8f, Hero.SpeedMultiplier);
-        button.OnRelease();
+        trigger.OnPointerUp(null);
         Assert.Equal(1, Hero.SpeedMultiplier);
-        button.OnPress();
+        trigger.OnPointerDown(null);
         Engine.Run(1.2f);
         Assert.Equal(1.8f, Hero.SpeedMultiplier);
         Engine.Run(0.3f);

@@ -1,5 +1,5 @@
 // Stand-in for the Unity player loop. Engine holds the calls that only the host (the start program
-// and the tests) makes: scenes, frames, touches, keys, focus, prefabs and a reset. Time, Input,
+// and the tests) makes: scenes, frames, touches, keys, focus, prefabs, resources and a reset. Time, Input,
 // Screen, Application, PlayerPrefs, Debug and coroutines are the engine services the game reads.
 using System;
 using System.Collections;
@@ -249,6 +249,15 @@ namespace UnityEngine
         {
             gameObject.asset = true;
             gameObject.Refresh();
+        }
+
+        /// <summary>
+        /// Puts a prefab the start builds where Resources.Load finds it, as if it were in the Resources folder.
+        /// </summary>
+        public static void Resource(string path, GameObject prefab)
+        {
+            Prefab(prefab);
+            Resources.loaded[path] = prefab;
         }
 
         /// <summary>

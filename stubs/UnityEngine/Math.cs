@@ -180,10 +180,18 @@ namespace UnityEngine
         }
     }
 
+    // Only the modes the scenes set: the default clamps, Loop repeats the keys.
+    public enum WrapMode
+    {
+        Default = 0,
+        Loop = 2
+    }
+
     [Serializable]
     public class AnimationCurve
     {
         public Keyframe[] keys;
+        public WrapMode postWrapMode;
 
         public AnimationCurve(params Keyframe[] keys)
         {
@@ -191,12 +199,15 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Hermite between the keys around the time, clamped to the first and last key outside.
+        /// Hermite between the keys around the time, clamped to the first and last key outside
+        /// unless the curve loops after its last key.
         /// </summary>
         public float Evaluate(float time)
         {
             if (keys.Length == 0)
                 return 0;
+            if (postWrapMode == WrapMode.Loop && time > keys[keys.Length - 1].time)
+                time = keys[0].time + Mathf.Repeat(time - keys[0].time, keys[keys.Length - 1].time - keys[0].time);
             if (time <= keys[0].time)
                 return keys[0].value;
             for (int i = 1; i < keys.Length; i++)

@@ -19,7 +19,7 @@ namespace UnityEngine
 
     public static class Resources
     {
-        static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+        internal static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 
         public static T Load<T>(string path) where T : Object
         {
