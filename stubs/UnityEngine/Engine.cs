@@ -256,7 +256,6 @@ namespace UnityEngine
         /// </summary>
         public static void Resource(string path, GameObject prefab)
         {
-            Prefab(prefab);
             Resources.loaded[path] = prefab;
         }
 
