@@ -473,9 +473,9 @@ public static class Scenes
         coinsBox.gameObject.AddComponent<TextContainerResizer>().Target = coinsText;
         Hud(hud, false, hero, manager, spawner, state.Pause);
 
-        var bees = Obj("Bee Spawner", rig.transform, -28, -15).AddComponent<BeeSpawner>();
-        bees.LeftSpawnPoint = bees.transform;
-        bees.RightSpawnPoint = Obj("Right Spawn Point", bees.transform, 56, 0).transform;
+        var bees = Obj("Bee Spawner", rig.transform, 0, -15).AddComponent<BeeSpawner>();
+        bees.LeftSpawnPoint = Obj("Left Spawn Point", bees.transform, -28, 0).transform;
+        bees.RightSpawnPoint = Obj("Right Spawn Point", bees.transform, 28, 0).transform;
         bees.BeeSound = Sound(bees.transform, "Bee Sound");
         bees.BeeWarningPanel = UI("Bee Warnings", hud, 0, 0, 100, Screen.height);
         bees.BeeWarningIcon = Prefab("Bee Warning").AddComponent<RectTransform>();

@@ -60,7 +60,7 @@ public class ActiveSpellButton : MonoBehaviour
                 currentSpellBehaviour.TurnOff();
                 spellTurnedOn = false;
             }
-            Destroy(currentSpellBehaviour);
+            Destroy(currentSpellBehaviour.gameObject);
         }
 
         // The behaviour is a child of this button and receives the scene references it needs right

@@ -152,7 +152,7 @@ public class BeeSpawner : MonoBehaviour
 
         for (int i = 0; i < countLeft + countRight; i++)
         {
-            var spawnPoint = i < countLeft ? transform : RightSpawnPoint;
+            var spawnPoint = i < countLeft ? LeftSpawnPoint : RightSpawnPoint;
             var bee = Instantiate(BeePrefab, spawnPoint);
             // Turns the icon height back into a world y on the same 30-unit scale.
             bee.transform.position = new Vector3(spawnPoint.position.x, icons[i].anchoredPosition.y * 30 / BeeWarningPanel.rect.height);

@@ -75,8 +75,8 @@ public class GameManager : MonoBehaviour {
                 for (int i = 0; i < Input.touchCount; ++i)
                 {
                     // Touches over UI elements are ignored, so pressing a button does not also
-                    // place a chunk.
-                    if (Input.GetTouch(i).phase == TouchPhase.Began && !EventSystem.current.IsPointerOverGameObject(i))
+                    // place a chunk; the UI knows a touch by its finger id, not its index.
+                    if (Input.GetTouch(i).phase == TouchPhase.Began && !EventSystem.current.IsPointerOverGameObject(Input.GetTouch(i).fingerId))
                     {
                         OnTap(Camera.main.ScreenToViewportPoint(Input.GetTouch(i).position));
                     }

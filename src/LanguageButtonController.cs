@@ -13,7 +13,8 @@ public class LanguageButtonController : MonoBehaviour
 
     private void Start()
     {
-        int index = GetCurrentLangIndex();
+        // A language not in the list (a device language the game lacks) shows the first one.
+        int index = Mathf.Max(GetCurrentLangIndex(), 0);
 
         Flag.sprite = Flags[index];
         Language.text = Languages[index];
@@ -21,8 +22,8 @@ public class LanguageButtonController : MonoBehaviour
 
     private int GetCurrentLangIndex()
     {
-        // Returns -1 when the current language is not in the list; Start would then index out of
-        // range, while ChangeLanguage wraps -1 to 0.
+        // Returns -1 when the current language is not in the list; Start then shows the first one,
+        // and ChangeLanguage wraps -1 to 0.
         int index = -1;
         for (var i = 0; i < Languages.Length; i++)
         {

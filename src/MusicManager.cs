@@ -36,9 +36,9 @@ public class MusicManager : MonoBehaviour {
 	}
 	
 	private void Update () {
-		// Both checks together mean the clip ran to its end, so a new random track starts; a
-		// stopped track that has not reached its end is not replaced.
-		if (!audioSource.isPlaying && audioSource.time >= audioSource.clip.length) {
+		// Nothing stops the music, so a source that is not playing ran its clip to the end (its
+		// time is back at 0 then) and a new random track starts.
+		if (!audioSource.isPlaying) {
 			audioSource.clip = Tracks [Random.Range (0, Tracks.Length)];
 			audioSource.Play ();
 		}

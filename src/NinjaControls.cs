@@ -142,8 +142,9 @@ public class NinjaControls : MonoBehaviour {
 		if (grounded) {
 			grounded = false;
 			rigidbodyComponent.velocity = new Vector2 (rigidbodyComponent.velocity.x, JumpForce);
+			return true;
 		}
 
-		return grounded;
+		return false;
 	}
 }

@@ -45,7 +45,7 @@ public class PassiveSpellCircle : MonoBehaviour {
 		// starts.
 		if (currentSpellBehaviour != null) {
 			currentSpellBehaviour.TurnOff ();
-			Destroy (currentSpellBehaviour);
+			Destroy (currentSpellBehaviour.gameObject);
 		}
 
 		currentSpellBehaviour = Instantiate (spell.Behaviour, transform);

@@ -156,7 +156,10 @@ public class QuestManager : MonoBehaviour
             data.Add("level", GameData.Instance.Level);
             UnityEngine.Analytics.Analytics.CustomEvent("levelReached", data);
 
-            GooglePlayGamesManager.Instance.PostScore(Leaderboard.HighestLevel, GameData.Instance.Level);
+            if (GooglePlayGamesManager.Instance != null)
+            {
+                GooglePlayGamesManager.Instance.PostScore(Leaderboard.HighestLevel, GameData.Instance.Level);
+            }
 
             if (GameData.Instance.Level >= 10 && GooglePlayGamesManager.Instance != null)
             {

@@ -29,6 +29,8 @@ public class Recorder : MonoBehaviour
         screenShot.Apply();
 
         byte[] bytes = screenShot.EncodeToPNG();
+        // A screen-sized texture each frame would pile up otherwise.
+        Destroy(screenShot);
         string file = Application.dataPath + "/capture/" + index++ + ".png";
 
         Directory.CreateDirectory(Application.dataPath + "/capture");

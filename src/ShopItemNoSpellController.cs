@@ -29,6 +29,8 @@ public class ShopItemNoSpellController : MonoBehaviour
 
     void UpdateLook (Spell spell)
 	{
+		// Both kinds' events come here, so the look follows this item's own kind.
+		spell = isActiveSpell ? GameData.Instance.ActiveSpell : GameData.Instance.PassiveSpell;
 		if (spell == null)
 		{
 			buttonComponent.interactable = false;

@@ -103,9 +103,9 @@ public class ShopItemsList : MonoBehaviour
         GameData.Instance.BoostPackBought = true;
         SendConsBoughtEvent("boost");
         MessagesManager.Instnce.ShowMessage(Localizer.Get("Purchase successful, thank you!"));
-        GooglePlayGamesManager.Instance.PostScore (Leaderboard.HighestLevel, GameData.Instance.Level);
         if (GooglePlayGamesManager.Instance != null)
         {
+            GooglePlayGamesManager.Instance.PostScore (Leaderboard.HighestLevel, GameData.Instance.Level);
             GooglePlayGamesManager.Instance.UnlockAchievement(Achievement.Win);
         }
         ShowConsumables();

@@ -99,6 +99,9 @@ public class EnemyTests : GameTest
         Assert.NotEqual(shown, icon.activeSelf);
 
         RunUntil(() => bees.SpawnedBees.Count > 0, 4);
+        // Bees flying right come from the left spawn point, the others from the right one.
+        Assert.Contains(bees.SpawnedBees, b => b.transform.localScale.x > 0);
+        Assert.All(bees.SpawnedBees, b => Assert.Equal((b.transform.localScale.x > 0 ? bees.LeftSpawnPoint : bees.RightSpawnPoint).position.x, b.transform.position.x));
         Engine.Step();
         Assert.Equal(count, bees.SpawnedBees.Count);
         Assert.Equal(0, bees.BeeWarningPanel.childCount);

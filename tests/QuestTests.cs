@@ -42,6 +42,14 @@ public class QuestTests : GameTest
         });
         Assert.Equal(new[] { "You've completed \"Kill 10 enemies\" quest!", "You've completed \"Collect 50 coins\" quest!",
             "You've reached level 1!", "Level reward: 150 coins" }, shown);
+
+        // Without a games manager a level is still reached and told.
+        GooglePlayGamesManager.Instance = null;
+        Data.ExpirienceOrbs = Data.OrbsRequiredForLevelUp();
+        quests.IncreaseLevelIfNeeded();
+        Assert.Equal(2, Data.Level);
+        Engine.Step();
+        Assert.Equal("You've reached level 2!", MessagesManager.Instnce.MessageText.text);
     }
 
     [Fact]

@@ -113,8 +113,8 @@ public class RunTests : GameTest
     {
         Zone();
         Hint(3).Jump = true;
+        RunUntil(() => Hero.JumpSound.isPlaying, 1);
         RunUntil(() => Hero.transform.position.y > 6, 1);
-        Assert.True(Hero.JumpSound.time > 0);
         RunUntil(() => Hero.transform.position.y < 3.1f, 2);
 
         Hint(2).Reverse = HeroHint.ReverseType.Flip;

@@ -319,6 +319,7 @@ namespace UnityEngine
     {
         public Vector2 position;
         public TouchPhase phase;
+        public int fingerId;
     }
 
     public static class Input
@@ -330,7 +331,7 @@ namespace UnityEngine
 
         internal static void BeginFrame()
         {
-            touches.AddRange(queuedTouches.Select(p => new Touch { position = p, phase = TouchPhase.Began }));
+            touches.AddRange(queuedTouches.Select((p, n) => new Touch { position = p, phase = TouchPhase.Began, fingerId = n }));
             keys.AddRange(queuedKeys);
             queuedTouches.Clear();
             queuedKeys.Clear();

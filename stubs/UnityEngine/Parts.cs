@@ -181,6 +181,8 @@ namespace UnityEngine
                 source.time = Mathf.Min(source.time + seconds, source.clip.length);
                 if (source.time >= source.clip.length)
                 {
+                    // As in Unity, a clip that ran to its end stops with its time back at 0.
+                    source.time = 0;
                     source.isPlaying = false;
                     playing.Remove(source);
                 }
