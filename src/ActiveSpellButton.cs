@@ -32,7 +32,7 @@ public class ActiveSpellButton : MonoBehaviour
     {
         this.spell = spell;
 
-        if (spell == null) // rule: no active spell equipped - show nothing
+        if (spell == null) // no active spell equipped - show nothing
         {
             gameObject.SetActive(false);
             return;
