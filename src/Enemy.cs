@@ -61,15 +61,15 @@ public class Enemy : MonoBehaviour
     void FixedUpdate()
     {
         // Enemies more than 20% of the view width outside the camera are destroyed.
-        float inputX = Camera.main.WorldToViewportPoint(transform.position).x;
-        if (inputX < -0.2f || inputX > 1.2f)
+        float viewportX = Camera.main.WorldToViewportPoint(transform.position).x;
+        if (viewportX < -0.2f || viewportX > 1.2f)
         {
             Destroy(gameObject);
         }
 
         // The player only dies while their invincibility timer is at or below zero.
-        var hitColliders = Physics2D.OverlapCircle(KillPlayerCheck.position, 0.1f, playerFilter);
-        if (hitColliders != null)
+        var hitCollider = Physics2D.OverlapCircle(KillPlayerCheck.position, 0.1f, playerFilter);
+        if (hitCollider != null)
         {
             if (GameStateController.Instance.Hero.InvincibleTimer <= 0)
             {

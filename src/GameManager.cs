@@ -241,19 +241,19 @@ public class GameManager : MonoBehaviour {
 
 	private void HideChunkChoices () {
 		// Each frame holds at most one choice, so one lookup per frame clears it.
-		Chunk chunkPrefab = LeftFrame.GetComponentInChildren<Chunk> ();
-		if (chunkPrefab != null) {
-			Destroy (chunkPrefab.gameObject);
+		Chunk chunkChoice = LeftFrame.GetComponentInChildren<Chunk> ();
+		if (chunkChoice != null) {
+			Destroy (chunkChoice.gameObject);
 		}
 
-		chunkPrefab = CenterFrame.GetComponentInChildren<Chunk> ();
-		if (chunkPrefab != null) {
-			Destroy (chunkPrefab.gameObject);
+		chunkChoice = CenterFrame.GetComponentInChildren<Chunk> ();
+		if (chunkChoice != null) {
+			Destroy (chunkChoice.gameObject);
 		}
 
-		chunkPrefab = RightFrame.GetComponentInChildren<Chunk> ();
-		if (chunkPrefab != null) {
-			Destroy (chunkPrefab.gameObject);
+		chunkChoice = RightFrame.GetComponentInChildren<Chunk> ();
+		if (chunkChoice != null) {
+			Destroy (chunkChoice.gameObject);
 		}
 
 		LeftJoiner.gameObject.SetActive (false);

@@ -6,7 +6,7 @@ public class OrbLookRandomizer : MonoBehaviour {
 		// neighbouring orbs do not look alike.
 		transform.localRotation = Quaternion.Euler (0, 0, Random.Range (0, 4) * 90);
 
-		var runner = GetComponent<Animator> ();
-		runner.Play ("Orb Shine", -1, Random.value);
+		var animator = GetComponent<Animator> ();
+		animator.Play ("Orb Shine", -1, Random.value);
 	}
 }
