@@ -56,7 +56,7 @@ public class ExtraLifeButtonController : MonoBehaviour
             }
             else if (adsUsedThisGame)
             {
-                MessagesManager.Instnce.ShowMessage(Localizer.Get("You have already watched ad this game"));
+                MessagesManager.Instance.ShowMessage(Localizer.Get("You have already watched ad this game"));
             }
         }
     }
@@ -72,7 +72,7 @@ public class ExtraLifeButtonController : MonoBehaviour
         }
         else if (result == ShowResult.Failed)
         {
-            MessagesManager.Instnce.ShowMessage(Localizer.Get("Error showing ad, check your connection"));
+            MessagesManager.Instance.ShowMessage(Localizer.Get("Error showing ad, check your connection"));
         }
     }
 

@@ -40,7 +40,7 @@ public class MenuManager : MonoBehaviour
             }
             else
             {
-                MessagesManager.Instnce.ShowDialog(string.Empty, "Exit game?", "Yes", "No",
+                MessagesManager.Instance.ShowDialog(string.Empty, "Exit game?", "Yes", "No",
                     delegate(bool acc)
                     {
                         if (acc)

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 public class MessagesManager : MonoBehaviour
 {
-    public static MessagesManager Instnce { get; private set; }
+    public static MessagesManager Instance { get; private set; }
 
     public Animator MessageAnimator;
 
@@ -24,11 +24,11 @@ public class MessagesManager : MonoBehaviour
     private void Awake()
     {
         // The newest manager replaces any earlier one, with a warning logged.
-        if (Instnce != null)
+        if (Instance != null)
         {
             Debug.LogWarning("Two MessageManagers on scene");
         }
-        Instnce = this;
+        Instance = this;
         // Starts the pop animation at its end so no empty message shows when the scene begins.
         MessageAnimator.Play("Message Pop", 0, 1);
     }

@@ -75,7 +75,7 @@ public class QuestListController : MonoBehaviour {
 	void OnBoostPackBought () {
 		GameData.Instance.Level += 10;
 		GameData.Instance.BoostPackBought = true;
-		MessagesManager.Instnce.ShowMessage (Localizer.Get("Purchase successful, thank you!"));
+		MessagesManager.Instance.ShowMessage (Localizer.Get("Purchase successful, thank you!"));
 		if (GooglePlayGamesManager.Instance != null) {
 			GooglePlayGamesManager.Instance.PostScore(Leaderboard.HighestLevel, GameData.Instance.Level);
 			GooglePlayGamesManager.Instance.UnlockAchievement(Achievement.Win);
@@ -101,7 +101,7 @@ public class QuestListController : MonoBehaviour {
 			OnBoostPackBought();
 		}
 		else {
-			MessagesManager.Instnce.ShowMessage (Localizer.Get("Error while purchasing, please try again later"));
+			MessagesManager.Instance.ShowMessage (Localizer.Get("Error while purchasing, please try again later"));
 		}
 	}
 
@@ -119,7 +119,7 @@ public class QuestListController : MonoBehaviour {
 			PlayerPrefs.SetInt ("AdWatchedDayIndex", currentDayIndex);
 			OnEnable();
 		} else if (result == ShowResult.Failed) {
-			MessagesManager.Instnce.ShowMessage (Localizer.Get("Error showing ad, check your connection"));
+			MessagesManager.Instance.ShowMessage (Localizer.Get("Error showing ad, check your connection"));
 		}
 	}
 

@@ -129,7 +129,7 @@ public class QuestManager : MonoBehaviour
 
             string localizedDescription = ActiveQuests[index].LocalizedDescription;
             string message = string.Format(Localizer.Get("You've completed \"{0}\" quest!"), localizedDescription);
-            MessagesManager.Instnce.ShowMessage(message);
+            MessagesManager.Instance.ShowMessage(message);
 
             QuestCompleted.Play();
 
@@ -167,10 +167,10 @@ public class QuestManager : MonoBehaviour
             }
 
             string message = string.Format(Localizer.Get("You've reached level {0}!"), GameData.Instance.Level);
-            MessagesManager.Instnce.ShowMessage(message);
+            MessagesManager.Instance.ShowMessage(message);
 
             message = string.Format(Localizer.Get("Level reward: {0} coins"), reward);
-            MessagesManager.Instnce.ShowMessage(message);
+            MessagesManager.Instance.ShowMessage(message);
         }
     }
 

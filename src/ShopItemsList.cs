@@ -81,7 +81,7 @@ public class ShopItemsList : MonoBehaviour
             {
                 GameData.Instance.Coins += 5000;
                 SendConsBoughtEvent("iap");
-                MessagesManager.Instnce.ShowMessage(Localizer.Get("Purchase successful, thank you!"));
+                MessagesManager.Instance.ShowMessage(Localizer.Get("Purchase successful, thank you!"));
             });
         iapButton.onPurchaseFailed.AddListener(OnIapFailed);
 
@@ -102,7 +102,7 @@ public class ShopItemsList : MonoBehaviour
         GameData.Instance.Level += 10;
         GameData.Instance.BoostPackBought = true;
         SendConsBoughtEvent("boost");
-        MessagesManager.Instnce.ShowMessage(Localizer.Get("Purchase successful, thank you!"));
+        MessagesManager.Instance.ShowMessage(Localizer.Get("Purchase successful, thank you!"));
         if (GooglePlayGamesManager.Instance != null)
         {
             GooglePlayGamesManager.Instance.PostScore (Leaderboard.HighestLevel, GameData.Instance.Level);
@@ -120,7 +120,7 @@ public class ShopItemsList : MonoBehaviour
             OnBoostPackBought();
             return;
         }
-        MessagesManager.Instnce.ShowMessage(Localizer.Get("Error while purchasing, please try again later"));
+        MessagesManager.Instance.ShowMessage(Localizer.Get("Error while purchasing, please try again later"));
     }
 
     static void SendConsBoughtEvent (string name)

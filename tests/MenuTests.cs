@@ -43,7 +43,7 @@ public class MenuTests : GameTest
 
         Engine.Key(KeyCode.Escape);
         Engine.Step();
-        var messages = MessagesManager.Instnce;
+        var messages = MessagesManager.Instance;
         Assert.True(messages.Dialog.activeSelf);
         Assert.Equal("Exit game?", messages.DialogText.text);
         messages.DialogNo.GetComponent<Button>().onClick.Invoke();
@@ -182,7 +182,7 @@ public class MenuTests : GameTest
     public void MessagesShowOneByOneWithoutRepeatsAndAtMostFourWait()
     {
         Menu();
-        var messages = MessagesManager.Instnce;
+        var messages = MessagesManager.Instance;
         foreach (var text in new[] { "a", "a", "b", "c", "d", "e" })
             messages.ShowMessage(text);
         var shown = Enumerable.Range(0, 6).Select(i =>

@@ -38,7 +38,7 @@ public class QuestTests : GameTest
         var shown = Enumerable.Range(0, 4).Select(i =>
         {
             Engine.Step();
-            return MessagesManager.Instnce.MessageText.text;
+            return MessagesManager.Instance.MessageText.text;
         });
         Assert.Equal(new[] { "You've completed \"Kill 10 enemies\" quest!", "You've completed \"Collect 50 coins\" quest!",
             "You've reached level 1!", "Level reward: 150 coins" }, shown);
@@ -49,7 +49,7 @@ public class QuestTests : GameTest
         quests.IncreaseLevelIfNeeded();
         Assert.Equal(2, Data.Level);
         Engine.Step();
-        Assert.Equal("You've reached level 2!", MessagesManager.Instnce.MessageText.text);
+        Assert.Equal("You've reached level 2!", MessagesManager.Instance.MessageText.text);
     }
 
     [Fact]
@@ -165,7 +165,7 @@ public class QuestTests : GameTest
         Assert.True(Data.BoostPackBought);
         Assert.Equal(3, QuestManager.Instance.ActiveQuests.Count);
         Assert.Null(list.GetComponentInChildren<IAPButton>());
-        Assert.Equal("Purchase successful, thank you!", MessagesManager.Instnce.MessageText.text);
+        Assert.Equal("Purchase successful, thank you!", MessagesManager.Instance.MessageText.text);
 
         // The third quest is saved too, so a relaunch that day keeps it.
         var saved = QuestManager.Instance.ActiveQuests.ToArray();

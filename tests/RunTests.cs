@@ -273,7 +273,7 @@ public class RunTests : GameTest
         Engine.AdsInitialized = true;
         extraLife.Clicked();
         Engine.Step();
-        Assert.Equal("Error showing ad, check your connection", MessagesManager.Instnce.MessageText.text);
+        Assert.Equal("Error showing ad, check your connection", MessagesManager.Instance.MessageText.text);
         Engine.AdResult = UnityEngine.Advertisements.ShowResult.Finished;
         extraLife.Clicked();
         Engine.Run(2.1f);
@@ -284,7 +284,7 @@ public class RunTests : GameTest
         Die();
         extraLife.Clicked();
         Engine.Step();
-        Assert.Equal("You have already watched ad this game", MessagesManager.Instnce.MessageText.text);
+        Assert.Equal("You have already watched ad this game", MessagesManager.Instance.MessageText.text);
         Assert.Equal(GameStateController.GameState.GameOver, State);
     }
 
