@@ -62,9 +62,7 @@ public class EnemySpawner : MonoBehaviour
         {
             if (random <= cumulativeProbabilities[i])
             {
-                var enemy = EnemiesPrefabs[i];
-
-                SpawnEnemy(enemy);
+                SpawnEnemy(EnemiesPrefabs[i]);
                 break;
             }
         }

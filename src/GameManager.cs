@@ -64,8 +64,7 @@ public class GameManager : MonoBehaviour {
 
                 if (newChunkViewportPositionX < 1f)
                 {
-                    Chunk newChunk = Instantiate(AvailibleChunks[0]);
-                    PlaceChunk(newChunk);
+                    PlaceChunk(Instantiate(AvailibleChunks[0]));
                 }
                 // While surfing, taps and choices are skipped.
                 return;

@@ -81,12 +81,11 @@ public class QuestListController : MonoBehaviour {
 			GooglePlayGamesManager.Instance.UnlockAchievement(Achievement.Win);
 		}
 		QuestManager.Instance.FillQuestPool ();
-		var evt = "consBought";
 		var parameters = new System.Collections.Generic.Dictionary<string, object>();
 		parameters.Add("cons", "boost");
 		parameters.Add("level", GameData.Instance.Level);
 		parameters.Add("coins", GameData.Instance.Coins);
-		Analytics.CustomEvent(evt, parameters);
+		Analytics.CustomEvent("consBought", parameters);
 		OnEnable ();
 	}
 
