@@ -208,7 +208,7 @@ public class GameData
         {
             // A non-null override masks the stored choice without changing it.
             if (ActiveSpellOverride != null) return ActiveSpellOverride;
-            var spellType = (SpellType)PlayerPrefs.GetInt("ActiveSpell", 0);
+            var spellType = (SpellType)PlayerPrefs.GetInt("ActiveSpell", (int)SpellType.None);
             Spell spell;
             // A stored type missing from ActiveSpells yields null.
             if (ItemsAsset.Instance.ActiveSpells.TryGetValue(spellType, out spell))
@@ -218,8 +218,8 @@ public class GameData
         }
         set
         {
-            // Null is stored as 0.
-            PlayerPrefs.SetInt("ActiveSpell", value == null ? 0 : (int)value.SpellType);
+            // Null is stored as SpellType.None.
+            PlayerPrefs.SetInt("ActiveSpell", value == null ? (int)SpellType.None : (int)value.SpellType);
             OnActiveSpellChanged?.Invoke(value);
         }
     }

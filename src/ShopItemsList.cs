@@ -60,7 +60,7 @@ public class ShopItemsList : MonoBehaviour
 	    {
 	        GameData.Instance.Surfings += 1;
 	        SendConsBoughtEvent("surf");
-	    }, 40, Localizer.Get ("Surf first {0}\u00A0meters of level", 75), ConsumableSprites[1]);
+	    }, 40, Localizer.Get ("Surf first {0}\u00A0meters of level", SurfController.SurfDistance), ConsumableSprites[1]);
 
         int doublerPrice = Mathf.CeilToInt(GameData.Instance.AverageCoinPerGame / 50f) * 50;
         var doublerShopItem = Instantiate(ShopItemConsumablePrefab, transform);
